@@ -456,7 +456,7 @@ public class ArcGIS_utils
         }
 
         pRD = pRasterWorkspace.OpenRasterDataset(oldname);
-        if (pRasterWorkspace == null)
+        if (pRD == null)
         {
             MessageBox.Show("OpenRasterDataset failed");
         }

@@ -452,7 +452,7 @@ namespace AWAS{
 			pPoint.PutCoords(x,y);
 			//add river distance
 			double rdist = -1,bdist = -1,trans = -1,harm_trans = -1;
-			if(cmbRiver.Text != "<none>" && cmbBoundary.Text != "<none>")
+			if(cmbRiver.Text != "<ignore>" && cmbBoundary.Text != "<ignore>")
 			{
 				ESRI.ArcGIS.Carto.ILayer pRiverLayer = ArcGIS_utils.GetLayer(Map,cmbRiver.Text);
 				ESRI.ArcGIS.Carto.ILayer pBoundary = ArcGIS_utils.GetLayer(Map,cmbBoundary.Text);
