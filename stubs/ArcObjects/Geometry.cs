@@ -134,14 +134,21 @@ namespace ESRI.ArcGIS.Geometry
     /// <summary>A polyline or polygon: its segments are its lines, or its polygon's rings.</summary>
     public abstract class Polycurve : PointCollection, IPolycurve, ISegmentCollection
     {
+        NG.Geometry segmentsOf;
+        List<ILine> segments;
+
         NG.Geometry Lines => G is IPolygonal ? G.Boundary : G;
 
+        /// <summary>The segments of G, made again only when G has changed.</summary>
         List<ILine> Segments()
         {
-            var segments = new List<ILine>();
-            for (int i = 0; i < Lines.NumGeometries; i++)
+            if (segmentsOf == G) return segments;
+            var lines = Lines;
+            segments = new List<ILine>();
+            segmentsOf = G;
+            for (int i = 0; i < lines.NumGeometries; i++)
             {
-                var cs = Lines.GetGeometryN(i).Coordinates;
+                var cs = lines.GetGeometryN(i).Coordinates;
                 for (int j = 1; j < cs.Length; j++)
                     segments.Add(new LineClass { G = Factory.CreateLineString(new[] { cs[j - 1].Copy(), cs[j].Copy() }) });
             }
