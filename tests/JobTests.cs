@@ -89,9 +89,10 @@ public class JobTests : IDisposable
         // the river at x = 100 is nearer to (70,55) but across the boundary at x = 80
         IDictionary values = panel.ProcessPoint(70, 55);
         Assert.Equal(new object[] { 70.0, 10.0 }, new[] { values["rdist"], values["bdist"] });
-        // the nearest boundary is the top, y = 70, but the creek at y = 60 runs between: the right side is taken
+        // the nearest boundary to (35,55) is the top, y = 70
         Find<CheckBox>("chkUseShortestDist").Checked = true;
         Assert.Equal(15.0, panel.ProcessPoint(35, 55)["bdist"]);
+        // but the creek at y = 60 runs between: the right side, x = 80, is taken
         Find<CheckBox>("chkRiverBetweenBoundary").Checked = true;
         Choose("cmbRiverOverlay", "creek");
         Assert.Equal(45.0, panel.ProcessPoint(35, 55)["bdist"]);
