@@ -209,8 +209,9 @@ public class ArcGIS_utils
         IFillShapeElement pFillShapeElem = pElement as IFillShapeElement;
 
         pElement.Geometry = pPoly;
-        pFillShapeElem.Symbol = new SimpleFillSymbol() as IFillSymbol;
-        pFillShapeElem.Symbol.Color = BuildRGB(red, green, blue);
+        IFillSymbol pSym = new SimpleFillSymbol() as IFillSymbol;
+        pSym.Color = BuildRGB(red, green, blue);
+        pFillShapeElem.Symbol = pSym;
         
         IElementProperties pProps = pFillShapeElem as IElementProperties;
         pProps.Name = "Graphic"; // Set a name for the graphic. Useful if you need to delete graphics
