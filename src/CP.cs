@@ -334,7 +334,7 @@ namespace AWAS{
 		public ESRI.ArcGIS.Framework.IApplication Appl{
 			set{
 				m_appl = value;
-				this.Map = ((m_appl.Document as IMxDocument).ActiveView as IMap);
+				this.Map = (m_appl.Document as IMxDocument).FocusMap;
 			}
 			get{
 				return m_appl;
