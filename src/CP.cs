@@ -762,6 +762,10 @@ namespace AWAS{
 			{
 				this.AddWellFields(pFLayer);
 			}
+			else
+			{
+				return;
+			}
 			double mconv = 1;
 			if(Map.DistanceUnits == ESRI.ArcGIS.esriSystem.esriUnits.esriFeet)
 			{

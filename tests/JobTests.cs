@@ -124,6 +124,8 @@ public class JobTests : IDisposable
     public void CalculateFillsTheFieldsOfTheSelectedPointsOrElseOfAll()
     {
         Pick();
+        // with no point layer chosen there is nothing to fill
+        Find<Button>("cmdCalculate").PerformClick();
         Choose("cmbRiver", "river", "cmbBoundary", "boundary", "cmbGrid", "trans", "cmbWell", "wells");
         var wells = (FeatureLayer)ArcGIS_utils.GetLayer(host.Map, "wells");
         var features = ((FeatureClass)wells.FeatureClass).Features;
