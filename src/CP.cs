@@ -769,7 +769,7 @@ namespace AWAS{
 			double mconv = 1;
 			if(Map.DistanceUnits == ESRI.ArcGIS.esriSystem.esriUnits.esriFeet)
 			{
-				mconv = 3.2808399;
+				mconv = 1;
 			}
 			else
 			{

@@ -19,7 +19,6 @@ using Xunit;
 // grid of 10-unit cells over x 0..40, y 40..60 whose top row is 100 200 400 50.
 public class JobTests : IDisposable
 {
-    const double Feet = 3.2808399;
     readonly MxApplication host = new MxApplication(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "sample"), "esriFeet");
     CP panel;
 
@@ -135,10 +134,10 @@ public class JobTests : IDisposable
         Find<Button>("cmdCalculate").PerformClick();
         Assert.Equal(new object[] { null, null, null, null, null }, fields(features[0]));
         // (70,55) is off the grid
-        Assert.Equal(new object[] { 70 * Feet, 10 * Feet, 80 * Feet, -1.0, -1.0 }, fields(features[1]));
+        Assert.Equal(new object[] { 70.0, 10.0, 80.0, -1.0, -1.0 }, fields(features[1]));
         ((SelectionSet)wells.SelectionSet).Features.Clear();
         Find<Button>("cmdCalculate").PerformClick();
-        Assert.Equal(new object[] { 35 * Feet, 45 * Feet, 80 * Feet, 50.0, 87.0 }, fields(features[0]));
+        Assert.Equal(new object[] { 35.0, 45.0, 80.0, 50.0, 87.0 }, fields(features[0]));
     }
 
     [Fact]
