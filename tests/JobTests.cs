@@ -9,7 +9,9 @@ using AWAS;
 using ESRI.ArcGIS.Carto;
 using ESRI.ArcGIS.Display;
 using ESRI.ArcGIS.Geodatabase;
+using ESRI.ArcGIS.Geometry;
 using ESRI.ArcGIS.Utility.CATIDs;
+using NetTopologySuite.IO;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -83,7 +85,12 @@ public class JobTests : IDisposable
     [Fact]
     public void TheRiverAndBoundaryRules()
     {
+        host.Map.AddLayer(new FeatureLayer { Name = "faults", FeatureClass = new FeatureClass(esriGeometryType.esriGeometryPolyline,
+            new[] { "LINESTRING (50 0, 50 90)", "LINESTRING (60 0, 60 90)" }.Select(line => Shape.Wrap(new WKTReader().Read(line)))) });
         Pick();
+        // of two boundaries across the mirror line, the nearer is taken
+        Choose("cmbRiver", "river", "cmbBoundary", "faults");
+        Assert.Equal(15.0, panel.ProcessPoint(35, 55)["bdist"]);
         Choose("cmbRiver", "river", "cmbBoundary", "boundary");
         // the river at x = 100 is nearer to (70,55) but across the boundary at x = 80
         IDictionary values = panel.ProcessPoint(70, 55);
