@@ -640,9 +640,10 @@ namespace AWAS{
 						if(pPointCollection2 != null && pPointCollection2.PointCount > 0)
 						{
 							ESRI.ArcGIS.Geometry.IProximityOperator pProx = pPointCollection2 as ESRI.ArcGIS.Geometry.IProximityOperator;
-							if(pProx.ReturnDistance(pFPoint) < min_dist)
+							double bdist = pProx.ReturnDistance(pFPoint);
+							if(bdist < min_dist)
 							{
-								min_dist = pProx.ReturnDistance(pFPoint);
+								min_dist = bdist;
 								pCPoint = pProx.ReturnNearestPoint(pFPoint,ESRI.ArcGIS.Geometry.esriSegmentExtension.esriNoExtension);
 								ESRI.ArcGIS.esriSystem.IClone pIClone = pCPoint as ESRI.ArcGIS.esriSystem.IClone;
 								pClosestPoint = pIClone.Clone() as ESRI.ArcGIS.Geometry.IPoint;
