@@ -229,15 +229,14 @@ public class ArcGIS_utils
             return;
         }
 
-        ILineElement pFillShapeElem = new LineElement() as ILineElement;
+        ILineElement pLineElem = new LineElement();
 
-        IElement pElement = pFillShapeElem as IElement;
+        IElement pElement = pLineElem as IElement;
 
         // Initialize a polyline to hold the line. Fill it with the end points
-        IPointCollection pPC = new PolylineClass() as IPointCollection;
+        IPointCollection pPC = new PolylineClass();
         object Missing = Type.Missing;
         pPC.AddPoint(pLine.FromPoint, ref Missing, ref Missing);
-        IPoint pPt = pLine.FromPoint;
         pPC.AddPoint(pLine.ToPoint, ref Missing, ref Missing);
 
         pElement.Geometry = pPC as IGeometry;
@@ -246,10 +245,10 @@ public class ArcGIS_utils
         pSym.Width = 1.0;
         pSym.Color = BuildRGB(red, green, blue);
         pSym.Style = esriSimpleLineStyle.esriSLSSolid;
-        pFillShapeElem.Symbol = pSym;
+        pLineElem.Symbol = pSym;
 
         // Finally, create the graphic and add to the map
-        IElementProperties pProps = pFillShapeElem as IElementProperties;
+        IElementProperties pProps = pLineElem as IElementProperties;
         pProps.Name = "Graphic"; // Set a name for the graphic. Useful if you need to delete graphics
 
         IGraphicsContainer pGraphicsContainer = pMxDoc.ActiveView as IGraphicsContainer;
