@@ -173,13 +173,13 @@ public class ArcGIS_utils
 
 
 
-            ISpatialFilter pSpatialFilter = new SpatialFilterClass() as ISpatialFilter;
+            ISpatialFilter pSpatialFilter = new SpatialFilterClass();
             pSpatialFilter.Geometry = pPolyline;
             pSpatialFilter.GeometryField = "SHAPE";
             pSpatialFilter.SpatialRel = esriSpatialRelEnum.esriSpatialRelIntersects;
 
             // Search layer for features intersected by the line
-            IFeatureCursor pFeatCursor = pFLayer.FeatureClass.Search(pSpatialFilter as IQueryFilter, false);
+            IFeatureCursor pFeatCursor = pFLayer.FeatureClass.Search(pSpatialFilter, false);
 
 
 
