@@ -17,9 +17,9 @@ public class ArcGIS_utils
 {
     public static IRasterLayer GetRasterLayerFromTOC(IMap pMap, string rastername)
     {
-        for (int featureIndex = 0; featureIndex < pMap.LayerCount; featureIndex++)
+        for (int layerIndex = 0; layerIndex < pMap.LayerCount; layerIndex++)
         {
-            ILayer pLayer = pMap.get_Layer(featureIndex);
+            ILayer pLayer = pMap.get_Layer(layerIndex);
             if (pLayer is IRasterLayer)
             {
                 if (pLayer is IGroupLayer == false && pLayer.Name == rastername)
@@ -370,9 +370,9 @@ public class ArcGIS_utils
     {
         // given the name of a layer, return the layer
         // Can't figure out how to do this so resort to looping
-        for (int featureIndex = 0; featureIndex < pMap.LayerCount; featureIndex++)
+        for (int layerIndex = 0; layerIndex < pMap.LayerCount; layerIndex++)
         {
-            ILayer pLayer = pMap.get_Layer(featureIndex);
+            ILayer pLayer = pMap.get_Layer(layerIndex);
             if (pLayer.Name == layerName)
             {
                 return pLayer;
