@@ -549,10 +549,10 @@ namespace AWAS{
 
 			//create missing values variable and create new pointcollection.  pPointCollection is polyline
 			ESRI.ArcGIS.Geometry.IPointCollection pPointCollection = new ESRI.ArcGIS.Geometry.PolylineClass();
-			object newVariant2 = System.Reflection.Missing.Value;
-			pPointCollection.AddPoint(pMIRBLine.FromPoint, ref newVariant2, ref newVariant2);
+			object Missing = System.Reflection.Missing.Value;
+			pPointCollection.AddPoint(pMIRBLine.FromPoint, ref Missing, ref Missing);
 			ESRI.ArcGIS.Geometry.IPoint pFPoint = pMIRBLine.FromPoint;
-			pPointCollection.AddPoint(pMIRBLine.ToPoint, ref newVariant2, ref newVariant2);
+			pPointCollection.AddPoint(pMIRBLine.ToPoint, ref Missing, ref Missing);
 			ESRI.ArcGIS.Geometry.IPolyline MIRBFLine = pPointCollection as ESRI.ArcGIS.Geometry.IPolyline;
 
 			ESRI.ArcGIS.Geodatabase.IFeatureCursor fc;
