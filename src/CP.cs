@@ -682,20 +682,20 @@ namespace AWAS{
 			ESRI.ArcGIS.DataSourcesRaster.IRasterProps pRastProps = pRas as ESRI.ArcGIS.DataSourcesRaster.IRasterProps;
 			ESRI.ArcGIS.Geometry.IEnvelope pEnv = pRastProps.Extent;
 			double MinX,MaxX,MinY,MaxY,CWidth,CHeight;
-			long CellWidth,CellHeight;
+			long NumCols,NumRows;
 			MinX = pEnv.XMin;
 			MaxX = pEnv.XMax;
 			MinY = pEnv.YMin;
 			MaxY = pEnv.YMax;
-			CellWidth = pRastProps.Width;
-			CellHeight = pRastProps.Height;
-			CWidth = (MaxX - MinX) / CellWidth;
-			CHeight = (MaxY - MinY)/CellHeight;
-			ESRI.ArcGIS.Geodatabase.IPnt pPnt = new ESRI.ArcGIS.DataSourcesRaster.DblPntClass();
-			pPnt.SetCoords(1,1);
-			ESRI.ArcGIS.Geodatabase.IPnt PPnt = new ESRI.ArcGIS.DataSourcesRaster.DblPntClass();
-			PPnt.X = ((x - MinX)/CWidth);
-			PPnt.Y = (MaxY - y)/CHeight;
+			NumCols = pRastProps.Width;
+			NumRows = pRastProps.Height;
+			CWidth = (MaxX - MinX) / NumCols;
+			CHeight = (MaxY - MinY)/NumRows;
+			ESRI.ArcGIS.Geodatabase.IPnt pBlockSize = new ESRI.ArcGIS.DataSourcesRaster.DblPntClass();
+			pBlockSize.SetCoords(1,1);
+			ESRI.ArcGIS.Geodatabase.IPnt pPixelPnt = new ESRI.ArcGIS.DataSourcesRaster.DblPntClass();
+			pPixelPnt.X = ((x - MinX)/CWidth);
+			pPixelPnt.Y = (MaxY - y)/CHeight;
 
 			ESRI.ArcGIS.DataSourcesRaster.IRasterBandCollection pRBCol;
 			ESRI.ArcGIS.DataSourcesRaster.IRasterBand pRastBand;
@@ -705,9 +705,9 @@ namespace AWAS{
 				pRBCol = pRas as ESRI.ArcGIS.DataSourcesRaster.IRasterBandCollection;
 				pRastBand = pRBCol.Item(0);
 				pPixels = pRastBand as ESRI.ArcGIS.DataSourcesRaster.IRawPixels;
-				this.GridPixelBlock = pPixels.CreatePixelBlock(pPnt);
+				this.GridPixelBlock = pPixels.CreatePixelBlock(pBlockSize);
 			}
-			pRas.Read(PPnt,GridPixelBlock);
+			pRas.Read(pPixelPnt,GridPixelBlock);
 			object val = GridPixelBlock.GetVal(0,0,0);
 			if(val != null)
 			{//assumes that all grids have a value for trans.
@@ -718,20 +718,20 @@ namespace AWAS{
 				}
 				trans = System.Math.Round(trans,1);
 			}
-			double pRivLen = pRivLine.Length;
-			if(pRivLine != null && trans > 0 && pRivLen > 0)
+			double rivLen = pRivLine.Length;
+			if(pRivLine != null && trans > 0 && rivLen > 0)
 			{
 				double temp = 0;
-				double inc = CWidth / pRivLen;//length of cell
+				double inc = CWidth / rivLen;//length of cell
 				double binc = -inc;
 				ESRI.ArcGIS.Geometry.IPoint pTPoint = new ESRI.ArcGIS.Geometry.PointClass();
 				int lcount = 0;
 				while(binc < 1)//This gets applied to every grid in the river.
 				{
 					pRivLine.QueryPoint(ESRI.ArcGIS.Geometry.esriSegmentExtension.esriNoExtension,binc,true,pTPoint);
-					PPnt.X = ((pTPoint.X - MinX)/CWidth);
-					PPnt.Y = (MaxY - pTPoint.Y)/CHeight;
-					pRas.Read(PPnt,GridPixelBlock);
+					pPixelPnt.X = ((pTPoint.X - MinX)/CWidth);
+					pPixelPnt.Y = (MaxY - pTPoint.Y)/CHeight;
+					pRas.Read(pPixelPnt,GridPixelBlock);
 					val = GridPixelBlock.GetVal(0,0,0);
 					if(val != null)
 					{
