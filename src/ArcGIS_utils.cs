@@ -50,7 +50,7 @@ public class ArcGIS_utils
 
         // Need to create a field of the same data type as the raster
 
-        IFieldEdit pEditField = new FieldClass() as IFieldEdit;
+        IFieldEdit pEditField = new FieldClass();
         pEditField.Name_2 = fieldname;
 
         // Get the raster properties

@@ -824,7 +824,7 @@ namespace AWAS{
 			ESRI.ArcGIS.Geodatabase.IFeatureClass pFClass = pWellLayer.FeatureClass;
 			if(pFClass.Fields.FindField("rdist") == -1)
 			{
-				ESRI.ArcGIS.Geodatabase.IFieldEdit pFEdit = new ESRI.ArcGIS.Geodatabase.FieldClass() as ESRI.ArcGIS.Geodatabase.IFieldEdit;
+				ESRI.ArcGIS.Geodatabase.IFieldEdit pFEdit = new ESRI.ArcGIS.Geodatabase.FieldClass();
 				pFEdit.Name = "rdist";
 				pFEdit.Type = ESRI.ArcGIS.Geodatabase.esriFieldType.esriFieldTypeDouble;
 				pFEdit.Precision = 10;
@@ -834,7 +834,7 @@ namespace AWAS{
 			}
 			if(pFClass.Fields.FindField("bdist") == -1)
 			{
-				ESRI.ArcGIS.Geodatabase.IFieldEdit pFEdit = new ESRI.ArcGIS.Geodatabase.FieldClass() as ESRI.ArcGIS.Geodatabase.IFieldEdit;
+				ESRI.ArcGIS.Geodatabase.IFieldEdit pFEdit = new ESRI.ArcGIS.Geodatabase.FieldClass();
 				pFEdit.Name = "bdist";
 				pFEdit.Type = ESRI.ArcGIS.Geodatabase.esriFieldType.esriFieldTypeDouble;
 				pFEdit.Precision = 10;
@@ -844,7 +844,7 @@ namespace AWAS{
 			}
 			if(pFClass.Fields.FindField("totdist") == -1)
 			{
-				ESRI.ArcGIS.Geodatabase.IFieldEdit pFEdit = new ESRI.ArcGIS.Geodatabase.FieldClass() as ESRI.ArcGIS.Geodatabase.IFieldEdit;
+				ESRI.ArcGIS.Geodatabase.IFieldEdit pFEdit = new ESRI.ArcGIS.Geodatabase.FieldClass();
 				pFEdit.Name = "totdist";
 				pFEdit.Type = ESRI.ArcGIS.Geodatabase.esriFieldType.esriFieldTypeDouble;
 				pFEdit.Precision = 10;
@@ -854,7 +854,7 @@ namespace AWAS{
 			}
 			if(pFClass.Fields.FindField("trans") == -1)
 			{
-				ESRI.ArcGIS.Geodatabase.IFieldEdit pFEdit = new ESRI.ArcGIS.Geodatabase.FieldClass() as ESRI.ArcGIS.Geodatabase.IFieldEdit;
+				ESRI.ArcGIS.Geodatabase.IFieldEdit pFEdit = new ESRI.ArcGIS.Geodatabase.FieldClass();
 				pFEdit.Name = "trans";
 				pFEdit.Type = ESRI.ArcGIS.Geodatabase.esriFieldType.esriFieldTypeDouble;
 				pFEdit.Precision = 10;
@@ -864,7 +864,7 @@ namespace AWAS{
 			}
 			if(pFClass.Fields.FindField("harm_trans") == -1)
 			{
-				ESRI.ArcGIS.Geodatabase.IFieldEdit pFEdit = new ESRI.ArcGIS.Geodatabase.FieldClass() as ESRI.ArcGIS.Geodatabase.IFieldEdit;
+				ESRI.ArcGIS.Geodatabase.IFieldEdit pFEdit = new ESRI.ArcGIS.Geodatabase.FieldClass();
 				pFEdit.Name = "harm_trans";
 				pFEdit.Type = ESRI.ArcGIS.Geodatabase.esriFieldType.esriFieldTypeDouble;
 				pFEdit.Precision = 10;
