@@ -229,7 +229,7 @@ public class ArcGIS_utils
             return;
         }
 
-        ILineElement pLineElem = new LineElement();
+        ILineElement pLineElem = new LineElement() as ILineElement;
 
         IElement pElement = pLineElem as IElement;
 
